@@ -14,7 +14,25 @@ namespace SimpleConsoleApp
         {
             Console.WriteLine("Start test...");
 
-            TestBatchAdd();
+            //the first argument picks the job
+            switch (0 < args.Length ? args[0] : string.Empty)
+            {
+                case "add":
+                    TestAdd();
+                    break;
+                case "get":
+                    TestGet();
+                    break;
+                case "update":
+                    TestUpdate();
+                    break;
+                case "delete":
+                    TestDelete();
+                    break;
+                default:
+                    TestBatchAdd();
+                    break;
+            }
 
             Console.WriteLine("End Test.");
 
