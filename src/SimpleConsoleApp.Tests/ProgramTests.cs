@@ -28,7 +28,7 @@ namespace SimpleConsoleApp.Tests
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 Assert.Equal(0, process.ExitCode);
-                return output;
+                return output.Replace("\r", string.Empty);
             }
         }
 
@@ -47,7 +47,7 @@ namespace SimpleConsoleApp.Tests
         {
             string output = Run(string.Empty);
 
-            Assert.Contains("truncate test.person end.\n10000\n10000\nEnd Test.", output.Replace("\r", string.Empty));
+            Assert.Contains("truncate test.person end.\n10000\n10000\nEnd Test.", output);
             Assert.Equal(20000, CountPersons());
             Assert.Equal("this is test person 1 ", GetPerson(10001).Remark);
         }
@@ -59,7 +59,7 @@ namespace SimpleConsoleApp.Tests
 
             for (int id = 1; id <= 30; id++)
             {
-                Assert.Contains(string.Format("added person id is:{0}\n", id), output.Replace("\r", string.Empty));
+                Assert.Contains(string.Format("added person id is:{0}\n", id), output);
             }
             Assert.Equal(30, CountPersons());
         }
@@ -90,7 +90,7 @@ namespace SimpleConsoleApp.Tests
 
             string output = Run("update");
 
-            Assert.Contains("update affect rows:30\nupdate affect rows:1\nupdate affect rows:1\nupdate a person,id is:1\nupdate affect rows:1\n", output.Replace("\r", string.Empty));
+            Assert.Contains("update affect rows:30\nupdate affect rows:1\nupdate affect rows:1\nupdate a person,id is:1\nupdate affect rows:1\n", output);
             Person person = GetPerson(1);
             Assert.Equal(25, person.Age);
             Assert.Equal(0, person.State);

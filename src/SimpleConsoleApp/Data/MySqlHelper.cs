@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
@@ -123,16 +122,18 @@ namespace SimpleConsoleApp.Data
         public static int BatchInsert<T>(string tableName, string[] columns, List<T> list, string connString)
         {
             DataTable dt = new DataTable();
-            foreach (string column in columns)
+            PropertyInfo[] properties = new PropertyInfo[columns.Length];
+            for (int j = 0; j < columns.Length; j++)
             {
-                dt.Columns.Add(column, typeof(object));
+                dt.Columns.Add(columns[j], typeof(object));
+                properties[j] = typeof(T).GetProperty(columns[j]);
             }
             foreach (T item in list)
             {
                 DataRow row = dt.Rows.Add();
-                foreach (string column in columns)
+                for (int j = 0; j < columns.Length; j++)
                 {
-                    row[column] = typeof(T).GetProperty(column).GetValue(item);
+                    row[j] = properties[j].GetValue(item);
                 }
             }
             return BatchInsert(tableName, columns, dt, connString);
