@@ -50,6 +50,7 @@ namespace SimpleConsoleApp.Tests
             Assert.Contains("truncate test.person end.\n10000\n10000\nEnd Test.", output);
             Assert.Equal(20000, CountPersons());
             Assert.Equal("this is test person 1 ", GetPerson(10001).Remark);
+            Assert.Equal(0, MySqlHelper.BatchInsert("test.Person", new string[] { "Name" }, new DataTable(), strSqlConn));
         }
 
         [Fact]

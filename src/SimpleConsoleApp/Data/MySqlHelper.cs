@@ -144,6 +144,11 @@ namespace SimpleConsoleApp.Data
         /// </summary>
         public static int BatchInsert(string tableName, string[] columns, DataTable dt, string connString)
         {
+            // no rows, nothing to insert
+            if (0 == dt.Rows.Count)
+            {
+                return 0;
+            }
             StringBuilder sql = new StringBuilder(string.Format("INSERT INTO {0} ({1}) VALUES ", tableName, string.Join(",", columns)));
             List<MySqlParameter> parameters = new List<MySqlParameter>();
             for (int i = 0; i < dt.Rows.Count; i++)
