@@ -39,7 +39,7 @@ namespace SimpleConsoleApp.Tests
 
         private static long CountPersons()
         {
-            return Convert.ToInt64(MySqlHelper.ExecuteScalar(strSqlConn, "SELECT COUNT(*) FROM test.Person", CommandType.Text, MySqlHelper.PrepareParameters(new string[0], new object[0]), false));
+            return Convert.ToInt64(MySqlHelper.ExecuteScalar(strSqlConn, "SELECT COUNT(*) FROM test.Person", CommandType.Text, new MySql.Data.MySqlClient.MySqlParameter[0], false));
         }
 
         [Fact]
@@ -50,7 +50,7 @@ namespace SimpleConsoleApp.Tests
             Assert.Contains("truncate test.person end.\n10000\n10000\nEnd Test.", output);
             Assert.Equal(20000, CountPersons());
             Assert.Equal("this is test person 1 ", GetPerson(10001).Remark);
-            Assert.Equal(0, MySqlHelper.BatchInsert("test.Person", new string[] { "Name" }, new DataTable(), strSqlConn));
+            Assert.Equal(0, MySqlHelper.BatchInsert("test.Person", new string[] { "FirstName" }, new DataTable(), strSqlConn));
         }
 
         [Fact]
